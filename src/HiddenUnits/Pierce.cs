@@ -13,9 +13,9 @@ namespace HiddenUnits
 
         public void OnTriggerEnter(Collider col)
         {
-            if ((bool)col.attachedRigidbody && (bool)((Component)col.attachedRigidbody.transform.root).GetComponent<Unit>() && !(((Component)col.attachedRigidbody.transform.root).GetComponent<Unit>().Team == transform.root.GetComponent<Unit>().Team))
+            if (col.attachedRigidbody && col.attachedRigidbody.transform.root.GetComponent<Unit>() && col.attachedRigidbody.transform.root.GetComponent<Unit>().Team != transform.root.GetComponent<Unit>().Team)
             {
-                Unit t = ((Component)col.attachedRigidbody.transform.root).GetComponent<Unit>();
+                Unit t = col.attachedRigidbody.transform.root.GetComponent<Unit>();
                 if (mainPierce)
                 {
                     if (canPierce && !hitList.Contains(t))
@@ -24,7 +24,7 @@ namespace HiddenUnits
                         hitList.Add(t);
                         JointActions.AttachJoint(GetComponent<Rigidbody>(), col.attachedRigidbody, 0f, 1000f, true, true, 1000f);
                         canPierce = false;
-                        GetComponentInParent<ProjectileStick>().Stick((col.attachedRigidbody).transform, (transform.parent).forward + Random.insideUnitSphere * 0.2f, col.attachedRigidbody.position, col.attachedRigidbody);
+                        GetComponentInParent<ProjectileStick>().Stick(col.attachedRigidbody.transform, transform.parent.forward + Random.insideUnitSphere * 0.2f, col.attachedRigidbody.position, col.attachedRigidbody);
                     }
                     else if (!hitList.Contains(t))
                     {
@@ -41,7 +41,7 @@ namespace HiddenUnits
                     canPierce = false;
                     otherPierce.canPierce = true;
                     Debug.Log("cringer");
-                    ((Component)transform.parent).gameObject.AddComponent<ProjectileStick>().spring = 0.4f;
+                    transform.parent.gameObject.AddComponent<ProjectileStick>().spring = 0.4f;
                 }
             }
         }
