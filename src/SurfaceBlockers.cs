@@ -10,7 +10,7 @@ public class SurfaceBlockers : ProjectileSurfaceEffect
 {
     public BlockMove2 blockMove;
 
-    public SurfaceBlockers.OnHitEvent onBlock;
+    public OnHitEvent onBlock;
 
     private void Start()
     {
@@ -19,14 +19,10 @@ public class SurfaceBlockers : ProjectileSurfaceEffect
 
     public override bool DoEffect(HitData hit, GameObject projectile)
     {
-        if (this.blockMove.ProjectileBlock(projectile, hit))
+        if (blockMove.ProjectileBlock(projectile, hit))
         {
-            UnityEvent<Vector3> unityEvent = this.onBlock;
             // onBlock fires with the hit point only for a blocked projectile.
-            if (unityEvent != null)
-            {
-                unityEvent.Invoke(hit.point);
-            }
+            onBlock?.Invoke(hit.point);
         }
         // Returns true whether or not the block succeeded.
         return true;
