@@ -9,8 +9,7 @@ public class TransferForceWerewolf : MonoBehaviour
     void Start()
     {
         WerewolfSpawner spawner = GetComponent<WerewolfSpawner>();
-        // Delegate.Combine appends this handler and keeps the ones already subscribed.
-        spawner.spawnUnitAction = (System.Action<GameObject>)System.Delegate.Combine(spawner.spawnUnitAction, new System.Action<GameObject>(Transfer));
+        spawner.spawnUnitAction += Transfer;
     }
 
     public void Transfer(GameObject unitRoot)
@@ -33,7 +32,7 @@ public class TransferPossessionWerewolf : MonoBehaviour
         WerewolfSpawner spawner = GetComponent<WerewolfSpawner>();
         if (spawner)
         {
-            spawner.spawnUnitAction = (System.Action<GameObject>)System.Delegate.Combine(spawner.spawnUnitAction, new System.Action<GameObject>(Transfer));
+            spawner.spawnUnitAction += Transfer;
         }
     }
 
