@@ -134,17 +134,16 @@ public class SwordStyle : MonoBehaviour
             Torso torso = unit.GetComponentInChildren<Torso>();
             if (weaponObject != null)
             {
-                GameObject gameObject = weaponObject;
                 // The weapon starts half a unit in front of the torso before the hand takes it.
-                gameObject.transform.position = torso.transform.position + torso.transform.forward * 0.5f;
-                gameObject.transform.rotation = rotation;
-                gameObject.gameObject.transform.SetParent(unit.transform);
-                objects.Add(gameObject);
-                Weapon weapon = gameObject.GetComponent<Weapon>();
-                WeaponItem weaponItem = gameObject.GetComponent<WeaponItem>();
-                Holdable holdable = gameObject.GetComponent<Holdable>();
-                MeleeWeapon meleeWeapon = gameObject.GetComponent<MeleeWeapon>();
-                RangeWeapon rangeWeapon = gameObject.GetComponent<RangeWeapon>();
+                weaponObject.transform.position = torso.transform.position + torso.transform.forward * 0.5f;
+                weaponObject.transform.rotation = rotation;
+                weaponObject.transform.SetParent(unit.transform);
+                objects.Add(weaponObject);
+                Weapon weapon = weaponObject.GetComponent<Weapon>();
+                WeaponItem weaponItem = weaponObject.GetComponent<WeaponItem>();
+                Holdable holdable = weaponObject.GetComponent<Holdable>();
+                MeleeWeapon meleeWeapon = weaponObject.GetComponent<MeleeWeapon>();
+                RangeWeapon rangeWeapon = weaponObject.GetComponent<RangeWeapon>();
                 // For these units a ranged weapon gets no extra cooldown or spread in melee.
                 if (unit.unitBlueprint.removeCloseRangeMiss && rangeWeapon)
                 {
@@ -187,9 +186,9 @@ public class SwordStyle : MonoBehaviour
                     // A weapon without a Holdable is parented straight to the hand and takes on
                     // its pose.
                     Transform parent = (handType == HoldingHandler.HandType.Right) ? unit.GetComponentInChildren<HandRight>().transform : unit.GetComponentInChildren<HandLeft>().transform;
-                    gameObject.transform.position = parent.position;
-                    gameObject.transform.rotation = parent.rotation;
-                    gameObject.transform.parent = parent;
+                    weaponObject.transform.position = parent.position;
+                    weaponObject.transform.rotation = parent.rotation;
+                    weaponObject.transform.parent = parent;
                 }
                 weaponHandler.SetWeapon(weapon, handType);
                 weaponItem.Initialize(team);
